@@ -250,6 +250,8 @@ public class Room : MonoBehaviour {
 		// one.
 		allRoomObjective[mazeInfos.zoneIdx]=this;
 		
+		SetZoneMaterial(true);
+		
 		Debug.Log("[Room] SetAsObjective for Idx: "+mazeInfos.zoneIdx+" me: "+this.name);
 	}
 	
@@ -286,7 +288,7 @@ public class Room : MonoBehaviour {
 		
 		foreach (MeshRenderer myMesh in allMesh) {
 			
-			World.Instance.SetZoneMaterial(myMesh,isObjective ? World.PieceStyle.ObjectiveRoom : World.PieceStyle.Room,mazeInfos);
+			World.Instance.SetZoneMaterial(myMesh,isObjective ? World.PieceStyle.RoomObjective : World.PieceStyle.Room,mazeInfos);
 			
 		}
 		
