@@ -52,12 +52,6 @@ namespace UnityEngine
 				Awake(mb);
 		}
 
-		public static void Frames(int count)
-		{
-			for (int i = 0; i < count && !QuitRequested; i++)
-				Frame();
-		}
-
 		public static void Frame()
 		{
 			frameCount++;
@@ -115,7 +109,7 @@ namespace UnityEngine
 
 		internal static IEnumerable<Collider> Colliders()
 		{
-			foreach (GameObject go in new List<GameObject>(objects))
+			foreach (GameObject go in objects)
 			{
 				if (!go.IsLive || !go.activeInHierarchy)
 					continue;
@@ -127,23 +121,18 @@ namespace UnityEngine
 			}
 		}
 
-		/// Awake for the live behaviours of a new object and its children.
-		internal static void Awaken(GameObject root)
+		/// Awake for the live behaviours of a new object and its children, once the scene is loaded.
+		internal static void Awaken(GameObject go)
 		{
-			if (!loaded || !root.IsLive)
+			if (!loaded || !go.IsLive)
 				return;
-			Awake(root);
-		}
-
-		static void Awake(GameObject go)
-		{
 			foreach (Component c in new List<Component>(go.components))
 			{
 				if (c is MonoBehaviour mb)
 					Awake(mb);
 			}
 			foreach (Transform child in go.transform.children)
-				Awake(child.gameObject);
+				Awaken(child.gameObject);
 		}
 
 		internal static void Awake(MonoBehaviour mb)
@@ -213,7 +202,6 @@ namespace UnityEngine
 
 	public enum KeyCode
 	{
-		None = 0,
 		Escape = 27,
 	}
 

@@ -120,16 +120,9 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj)
 		{
-			if (obj is GameObject go)
-			{
-				go.transform.parent = null;
-				go.MarkDestroyed();
-			}
-			else if (obj is Component c)
-			{
-				c.destroyed = true;
-				c.gameObject.components.Remove(c);
-			}
+			GameObject go = (GameObject)obj;
+			go.transform.parent = null;
+			go.MarkDestroyed();
 		}
 	}
 
