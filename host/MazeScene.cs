@@ -146,8 +146,8 @@ public static class MazeScene
 		bridge.posOut.localEulerAngles = new Vector3(pitch, 0, 0);
 		BoxCollider box = Child(root, "overlap", Vector3.zero, 0).AddComponent<BoxCollider>();
 		box.isTrigger = true;
-		box.center = new Vector3(0, 0, 60);
-		box.size = new Vector3(4, 4, 80);
+		box.center = new Vector3(0, 0, 40);
+		box.size = new Vector3(4, 4, 40);
 		bridge.colOverlap = box;
 		return root;
 	}

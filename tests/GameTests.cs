@@ -106,6 +106,8 @@ public class GameTests
 		Assert.Equal(1, Played("landed"));
 		Launcher.Execute("look 200");
 		Assert.Equal(280f, Player._camera.transform.localEulerAngles.x, 1);
+		Launcher.Execute("look -400");
+		Assert.Equal(80f, Player._camera.transform.localEulerAngles.x, 1);
 	}
 
 	[Fact]
