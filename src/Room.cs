@@ -209,9 +209,9 @@ public class Room : MonoBehaviour {
 				
 				if (!objToCheck.GetComponent<MeshRenderer>()) {
 					Debug.Log("[Room] ERROR tryLinkChildren MESH but obj: "+objToCheck.name+" has no renderer!");
+				} else {
+					allMesh.Add(objToCheck.GetComponent<MeshRenderer>());
 				}
-				
-				allMesh.Add(objToCheck.GetComponent<MeshRenderer>());
 				
 				if (!objToCheck.GetComponent<MeshCollider>()) {
 					objToCheck.AddComponent<MeshCollider>();

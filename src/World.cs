@@ -238,7 +238,7 @@ public class World : MonoBehaviour
 		if(recursionIndex == 0)
 		{
 			// We remove the portal in last room
-			Destroy(portal.gameObject);			
+			DestroyImmediate(portal.gameObject);			
 			return;
 		}
 		
@@ -255,7 +255,7 @@ public class World : MonoBehaviour
 			// ... test ...
 			if(IsBridgeOverlap(newBridge, portal))
 			{
-				Destroy(portal.gameObject);
+				DestroyImmediate(portal.gameObject);
 				Destroy(newBridge.gameObject);
 				nbBridgeCreated--;
 				return;
@@ -268,7 +268,7 @@ public class World : MonoBehaviour
 			// ... Remove bridge and room if they can not be created
 			if(IsOverlap(newRoom))
 			{
-				Destroy(portal.gameObject);
+				DestroyImmediate(portal.gameObject);
 				Destroy(newBridge.gameObject);
 				nbBridgeCreated--;
 				Destroy(newRoom.gameObject);
@@ -350,10 +350,10 @@ public class World : MonoBehaviour
 		newBridge = newObj.GetComponent<Bridge>();
 		nbBridgeCreated++;
 		
-		// randomize new position of new bridge out
+		// keep the pitch of the new bridge out within the zone's angle (euler angles read 0..360)
 		Vector3 newEuler = newBridge.posOut.eulerAngles;
 		int angle = maxAnglePerZone[portalFrom.mazeInfos.zoneIdx];
-		newEuler.x = Mathf.Clamp(newEuler.x, -angle, angle);
+		newEuler.x = Mathf.Clamp(newEuler.x > 180 ? newEuler.x - 360 : newEuler.x, -angle, angle);
 		newEuler.z = 0f;
 		newBridge.posOut.eulerAngles = newEuler;
 		

@@ -266,6 +266,7 @@ public class GameTests
 	{
 		Load();
 		Room room = World.Instance.allPrefabRooms[2].GetComponent<Room>();
+		new GameObject("mesh_group").transform.parent = room.meshRoomMain.transform;
 		room.TryLink();
 		Assert.Single(room.allMesh);
 		Assert.IsType<MeshCollider>(room.allMesh[0].collider);

@@ -124,6 +124,9 @@ namespace UnityEngine
 			go.transform.parent = null;
 			go.MarkDestroyed();
 		}
+
+		/// Destroy already takes effect at once in this stand-in.
+		public static void DestroyImmediate(Object obj) { Destroy(obj); }
 	}
 
 	public class GameObject : Object
