@@ -223,7 +223,7 @@ public class Character : MonoBehaviour {
 		#region MOVE
 		
 		//CAMERA INPUT X
-		Vector2 cameraAxis = new Vector3(Input.GetAxis("Mouse X"),Input.GetAxis("Mouse Y"));
+		Vector2 cameraAxis = new Vector2(Input.GetAxis("Mouse X"),Input.GetAxis("Mouse Y"));
 		this.transform.Rotate(Vector3.up, cameraAxis.x * camHorizontalSpeed * cameraSpeed * Time.deltaTime);
 		
 		//CAMERA INPUT Y

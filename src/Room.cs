@@ -244,7 +244,7 @@ public class Room : MonoBehaviour {
 		
 		isObjective=true;
 		
-		particleObjective = Instantiate(World.Instance.partObjective[mazeInfos.zoneIdx].gameObject, colOverlap.bounds.center, Quaternion.identity) as GameObject;
+		particleObjective = Instantiate(World.Instance.partObjective[mazeInfos.zoneIdx], colOverlap.bounds.center, Quaternion.identity) as GameObject;
 		
 		// Each zone keeps a single objective; a later call for the same zone replaces the earlier
 		// one.

@@ -55,7 +55,7 @@ public class SFX : MonoBehaviour {
 		
 		for (int i = 0; i < nbIterations; i++) {
 			
-			audio.volume=Mathf.Lerp(volumeStart,volumeWanted,(float)i/(float)nbIterations);
+			audio.volume=Mathf.Lerp(volumeStart,volumeWanted,(float)i/nbIterations);
 			
 			yield return new WaitForSeconds(timeModify/nbIterations);
 			

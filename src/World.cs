@@ -293,8 +293,7 @@ public class World : MonoBehaviour
 	bool IsOverlap(Room newRoom)
 	{
 		// We compare new room with all other not including last one
-		int i;
-		for(i=0; i<allActualRooms.Count; i++)
+		for(int i=0; i<allActualRooms.Count; i++)
 		{
 			Bounds b1 = allActualRooms[i].colOverlap.bounds;
 			if(b1.Intersects(newRoom.colOverlap.bounds))
@@ -372,15 +371,15 @@ public class World : MonoBehaviour
 			maxDifficulty = 3;
 		
 		// Couche 2
-		newObj = allPrefabRooms[(int)(UnityEngine.Random.Range(0, allPrefabRooms.Length))];
+		newObj = allPrefabRooms[UnityEngine.Random.Range(0, allPrefabRooms.Length)];
 		while((int)newObj.GetComponent<Room>().Difficulty > maxDifficulty)
 		{
-			newObj = allPrefabRooms[(int)(UnityEngine.Random.Range(0, allPrefabRooms.Length))];
+			newObj = allPrefabRooms[UnityEngine.Random.Range(0, allPrefabRooms.Length)];
 		}
 		return newObj;
 	}
 	
-	GameObject RandomBridge { get { return allPrefabBridges[(int)(UnityEngine.Random.Range(0, allPrefabBridges.Length))]; } }
+	GameObject RandomBridge { get { return allPrefabBridges[UnityEngine.Random.Range(0, allPrefabBridges.Length)]; } }
 	
 	// --- MAterials useful functions
 	public void SetZoneMaterial(MeshRenderer renderer, PieceStyle pieceType, MazeDescriptor mazeInfo)
@@ -395,7 +394,7 @@ public class World : MonoBehaviour
 				case PieceStyle.Room:
 					renderer.sharedMaterial = allMatRoomPerZone[mazeInfo.zoneIdx];
 					break;
-				case World.PieceStyle.RoomObjective:
+				case PieceStyle.RoomObjective:
 					renderer.sharedMaterial = matObjective;
 					break;
 				case PieceStyle.Bridge:

@@ -8,7 +8,7 @@ namespace UnityEngine
 	{
 		public float x, y;
 
-		public static implicit operator Vector2(Vector3 v) { return new Vector2 { x = v.x, y = v.y }; }
+		public Vector2(float x, float y) { this.x = x; this.y = y; }
 	}
 
 	public struct Vector3
@@ -16,8 +16,6 @@ namespace UnityEngine
 		public float x, y, z;
 
 		public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-
-		public Vector3(float x, float y) : this(x, y, 0) { }
 
 		public static Vector3 zero { get { return new Vector3(0, 0, 0); } }
 		public static Vector3 one { get { return new Vector3(1, 1, 1); } }
