@@ -49,10 +49,10 @@ public class Portal : MonoBehaviour {
 		}
 		
 		// zoneIdx must be within allParticlePortals, or the lookup throws.
-		GameObject newP = Instantiate(World.Instance.allParticlePortals[mazeInfos.zoneIdx],this.transform.position,Quaternion.identity) as GameObject;
-		newP.transform.parent=this.transform;
-		newP.transform.localPosition=Vector3.zero;
-		newP.transform.localRotation=Quaternion.identity;
+		GameObject newParticle = Instantiate(World.Instance.allParticlePortals[mazeInfos.zoneIdx],this.transform.position,Quaternion.identity) as GameObject;
+		newParticle.transform.parent=this.transform;
+		newParticle.transform.localPosition=Vector3.zero;
+		newParticle.transform.localRotation=Quaternion.identity;
 		
 		InitBonus();
 		

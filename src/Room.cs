@@ -49,10 +49,10 @@ public class Room : MonoBehaviour {
 		
 		actualPortal_in=newPortal;
 		
-		foreach (Transform go in allPortals_out) {
+		foreach (Transform pivotOut in allPortals_out) {
 			
-			GameObject newPortalOutObj = Instantiate(World.Instance.RandomPortal,go.position,go.rotation) as GameObject;
-			newPortalOutObj.transform.parent=go;
+			GameObject newPortalOutObj = Instantiate(World.Instance.RandomPortal,pivotOut.position,pivotOut.rotation) as GameObject;
+			newPortalOutObj.transform.parent=pivotOut;
 			newPortal = newPortalOutObj.GetComponent<Portal>();
 			newPortal.Init(this,true, World.Instance.IsNeedZoneIncrement(mazeInfos,newPortal));
 			
@@ -141,7 +141,7 @@ public class Room : MonoBehaviour {
 	/// </summary>
 	public void TryLink() {
 		
-		World ww = GameObject.Find("World").GetComponent<World>();
+		World world = GameObject.Find("World").GetComponent<World>();
 		
 		if (meshRoomMain) {
 			
@@ -189,13 +189,13 @@ public class Room : MonoBehaviour {
 		//TRY CREATE SFX
 		
 		if (!sfxAmbiance) {
-			GameObject sfxO = Instantiate(ww.prefabAmbiance,Vector3.zero,Quaternion.identity) as GameObject;
+			GameObject sfxO = Instantiate(world.prefabAmbiance,Vector3.zero,Quaternion.identity) as GameObject;
 			sfxO.transform.parent=this.transform;
 			sfxO.transform.position=colOverlap.bounds.center;
 			sfxAmbiance=sfxO.GetComponent<SFX>();
 		}
 		
-		sfxAmbiance.audio.clip=ww.allClipsAmbiance[Random.Range(0,ww.allClipsAmbiance.Length)];
+		sfxAmbiance.audio.clip=world.allClipsAmbiance[Random.Range(0,world.allClipsAmbiance.Length)];
 		
 	}
 	
@@ -203,8 +203,7 @@ public class Room : MonoBehaviour {
 		
 		if (objToCheck.activeInHierarchy) {
 			
-			// Name matching is case-insensitive and includes inactive children's descendants,
-			// though inactive objects themselves are skipped.
+			// Name matching is case-insensitive; inactive objects and their descendants are skipped.
 			if (objToCheck.name.ToLower().Contains("mesh")) {
 				
 				if (!objToCheck.GetComponent<MeshRenderer>()) {

@@ -201,20 +201,20 @@ public class World : MonoBehaviour
 		Debug.Log("[World] CreateWorld nbRoomsCreated: "+nbRoomsCreated+" nbBridgeCreated: "+nbBridgeCreated);
 		
 		// Choose an objective per ZoneIdx
-		int zoneIdxObjective = -1;
+		int deepnessIdxObjective = -1;
 		Room newObjective = null;
 		for(int i=0; i<=zoneIdxMax; i++)
 		{
 			newObjective = null;
-			zoneIdxObjective = -1;
+			deepnessIdxObjective = -1;
 			foreach(Room room in allActualRooms)
 			{
 				if(room.mazeInfos.zoneIdx == i)
 				{
 					// Pour chaque Room de la zone d'Objective à trouver, on la compare avec le plus profond actuel
-					if(room.mazeInfos.deepnessIdx > zoneIdxObjective || (room.mazeInfos.deepnessIdx == zoneIdxObjective && room.HasNoExit))
+					if(room.mazeInfos.deepnessIdx > deepnessIdxObjective || (room.mazeInfos.deepnessIdx == deepnessIdxObjective && room.HasNoExit))
 					{
-						zoneIdxObjective = room.mazeInfos.deepnessIdx;
+						deepnessIdxObjective = room.mazeInfos.deepnessIdx;
 						newObjective = room;
 					}
 				}				
