@@ -130,7 +130,7 @@ public class World : MonoBehaviour
 			default:
 				break;
 			}
-			for (int i = 0; i < 32; ++i) 
+			for (int i = 0; i < dists.Length; ++i) 
 			{
 				dists[i] = dist;
 			}
